@@ -53,7 +53,7 @@ namespace UnityEngine {
         }
 
         /// <summary>
-        /// A clean world: no objects, no saved preferences, time, input and level at their start.
+        /// A clean world: no objects, no saved preferences, time, input, level, fog and GUI at their start.
         /// </summary>
         public static void Reset() {
             foreach (var obj in Object.FindObjectsOfType<Object>()) {
@@ -66,6 +66,9 @@ namespace UnityEngine {
             Application.Reset();
             Input.Reset();
             PlayerPrefs.DeleteAll();
+            RenderSettings.fog = false;
+            RenderSettings.fogStartDistance = RenderSettings.fogEndDistance = 0;
+            GUI.matrix = default(Matrix4x4);
         }
     }
 
