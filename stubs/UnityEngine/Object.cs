@@ -40,9 +40,9 @@ namespace UnityEngine {
             if (behaviour != null && behaviour.Running()) {
                 Message(behaviour, "OnDisable");
             }
-            var component2 = obj as Component;
-            if (component2 != null && !(component2 is Transform)) {
-                component2.gameObject.components.Remove(component2);
+            var attached = obj as Component;
+            if (attached != null && !(attached is Transform)) {
+                attached.gameObject.components.Remove(attached);
             }
             obj.destroyed = true;
         }
