@@ -162,7 +162,7 @@ public class LoadingManager : SingletonScript<LoadingManager> {
         // A null context becomes empty, so the new scene always has a dictionary for SetContext
         // and GetContext.
         currentSceneContext = context == null ? new Dictionary<string,object>() : context;
-        if (asynchronousLoading) {
+        if (!asynchronousLoading) {
             showLoadingIndicator = showLoadingArrows;
             Application.LoadLevel(name);
         } else {

@@ -13,12 +13,13 @@ public class Touchable : Script {   // This is a template class for Touchable ob
     protected virtual bool toggled {
         get { return _toggled; }
         set {
+            bool wasToggled = _toggled;
             _toggled = value;
             if (GetComponent<Renderer>() != null && onTexture != null) {
                 GetComponent<Renderer>().material.mainTexture = _toggled ? onTexture : offTexture;
             }
             if (_toggled) {
-                if (activatedEffect) {
+                if (activatedEffect && !wasToggled) {
                     effectInstance = Instantiate(activatedEffect, transform.position, transform.rotation) as GameObject;
                 }
             } else if (effectInstance) {
@@ -118,6 +119,7 @@ public class Touchable : Script {   // This is a template class for Touchable ob
 				if(!requireDownEventToActivate) {
 					CancelTouch(touchDuration);
 					isGrabbed = false;
+					if(SingletonScript<InputManager>.i.useHoldToActivateInstead) { toggled = false; }
 				}
 			}
 
@@ -143,13 +145,14 @@ public class Touchable : Script {   // This is a template class for Touchable ob
 				} else if(elapsedFrames > 1) {
 					// Don't leave touch grabbed, but they didn't release over touchable
 					CancelTouch(touchDuration);
+					if(SingletonScript<InputManager>.i.useHoldToActivateInstead) { toggled = false; }
 				}
 
 				// Done with this grabbed touch
 				isGrabbed = false;
 			}
 
-			if(touchDuration > SingletonScript<InputManager>.i.tapDragThreshold) {
+			if(isGrabbed && touchDuration > SingletonScript<InputManager>.i.tapDragThreshold) {
 				// Report a drag if held for long enough
 				Vector3 screenPointInWorld = InputManager.ScreenToWorldPoint(Input.mousePosition);
 				Dragged(screenPointInWorld, touchDuration);

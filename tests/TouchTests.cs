@@ -74,6 +74,16 @@ public class TouchTests : World {
         Press(1);
         Assert.Equal(new[] { "Begin", "Tapped", "Released", "End", "Tapped" }, button.calls);
         Assert.Same(off, Shown(button));
+
+        button = Scene();
+        SingletonScript<InputManager>.i.useHoldToActivateInstead = true;
+        Input.holdingButton = true;
+        Frames(1);
+        Input.mousePosition = Vector3.zero;
+        Press(1);
+        Assert.Equal(new[] { "Begin", "Tapped", "Cancel" }, button.calls);
+        Assert.Same(off, Shown(button));
+        Assert.Equal(new[] { "Conclude" }, Probe.heard);
     }
 
     [Fact]
