@@ -74,8 +74,7 @@ public class LoadingManager : SingletonScript<LoadingManager> {
     }
 
     public Dictionary<string,object> CreateEchoGameSongContext(string songFilename, SingletonPAGGameScript.GameMode gameMode) {
-        Dictionary<string,object> rv = null;
-        rv = new Dictionary<string, object>();
+        Dictionary<string,object> rv = new Dictionary<string, object>();
         rv["Mode"] = gameMode;
         rv["SongFilename"] = songFilename;
         return rv;
@@ -156,7 +155,7 @@ public class LoadingManager : SingletonScript<LoadingManager> {
         }
 
         var context2 = new Dictionary<string,string>();
-        context2["scene"] = "" + name; // cast to string
+        context2["scene"] = name;
         if (name.StartsWith("LessonL0")) { FlurryAnalytics.logEventWithParameters("SceneChangeLesson", context2, false); }
         else { FlurryAnalytics.logEventWithParameters("SceneChange", context2, false); }
         // A null context becomes empty, so the new scene always has a dictionary for SetContext
