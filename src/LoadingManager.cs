@@ -154,10 +154,10 @@ public class LoadingManager : SingletonScript<LoadingManager> {
             name = "UpsellScene";
         }
 
-        var context2 = new Dictionary<string,string>();
-        context2["scene"] = name;
-        if (name.StartsWith("LessonL0")) { FlurryAnalytics.logEventWithParameters("SceneChangeLesson", context2, false); }
-        else { FlurryAnalytics.logEventWithParameters("SceneChange", context2, false); }
+        var analyticsParameters = new Dictionary<string,string>();
+        analyticsParameters["scene"] = name;
+        if (name.StartsWith("LessonL0")) { FlurryAnalytics.logEventWithParameters("SceneChangeLesson", analyticsParameters, false); }
+        else { FlurryAnalytics.logEventWithParameters("SceneChange", analyticsParameters, false); }
         // A null context becomes empty, so the new scene always has a dictionary for SetContext
         // and GetContext.
         currentSceneContext = context == null ? new Dictionary<string,object>() : context;
